@@ -24,7 +24,8 @@ namespace ConverterProject
         bool invalid;
         private string[] _errorMessage = new string[2];
         /// <summary>
-        /// Cleared when sending fails, so the window stays open after the error message.
+        /// Set at the start of each send and cleared when it fails, so the window stays open
+        /// after the error message.
         /// </summary>
         private bool _close = true;
         /// <summary>
@@ -47,6 +48,7 @@ namespace ConverterProject
         {
             if (IsValidEmail(tbEmail.Text))
             {
+                _close = true;
                 MailMessage msg = new MailMessage(
                   "subscribers@contact.example",
                   "subscribers@contact.example",
@@ -54,9 +56,9 @@ namespace ConverterProject
                   "Name: " + tbName.Text + Environment.NewLine + Environment.NewLine + "Email: " + tbEmail.Text + Environment.NewLine + Environment.NewLine + "Message: " + tbMessage.Text + Environment.NewLine + Environment.NewLine + "Subscribe: " + cbSubscribe.IsChecked);
 
                 SmtpClient smtp = new SmtpClient("mail.contact.example");
-                // SmtpClient.Timeout is in milliseconds. A send that takes longer than 100 ms
-                // fails and is handled by the catch below.
-                smtp.Timeout = 100;
+                // SmtpClient.Timeout is in milliseconds: 100 seconds, the class's own default. A
+                // send that takes longer fails and is handled by the catch below.
+                smtp.Timeout = 100000;
                 // Authenticates to the server as the current Windows user.
                 smtp.Credentials = CredentialCache.DefaultNetworkCredentials;
 

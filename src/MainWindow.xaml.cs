@@ -502,15 +502,14 @@ namespace ConverterProject
             
         }
         /// <summary>
-        /// The comparison is exact and case-sensitive against the lowercase entries, so a file
-        /// ending in ".AVI" is not matched and is skipped on drop.
+        /// The comparison ignores case, so a file ending in ".AVI" is matched as ".avi" is.
         /// </summary>
         private bool IsVideoFile (string filePath)
         {
             bool isVideo = false;
             foreach (string extension in _videoExtension)
             {
-                if (extension == System.IO.Path.GetExtension(filePath))
+                if (string.Equals(extension, System.IO.Path.GetExtension(filePath), StringComparison.OrdinalIgnoreCase))
                 {
                     isVideo = true;
                     return isVideo;
