@@ -113,7 +113,7 @@ namespace ConverterProject
             try
             {
                 // If Load fails, the file is read again as ISO-8859-1 text and parsed from that
-                // string. If both attempts fail, the document stays empty.
+                // string. If both attempts fail, the texts are left as they are.
                 xmlDoc.Load(_reg.GetMyAppData() + "lang/" + language + ".xml");
             }
             catch (Exception)
@@ -121,10 +121,10 @@ namespace ConverterProject
                 try
                 {
                     Encoding enc = Encoding.GetEncoding("iso-8859-1");
-                    String xmlContent = new StreamReader(_reg.GetMyAppData() + "lang/" + language + ".xml", enc).ReadToEnd();
+                    String xmlContent = File.ReadAllText(_reg.GetMyAppData() + "lang/" + language + ".xml", enc);
                     xmlDoc.LoadXml(xmlContent);
                 }
-                catch (Exception) { }
+                catch (Exception) { return; }
             }
 
             // Every tag read below must exist in the file. A missing tag leaves general[0] null,
@@ -229,6 +229,7 @@ namespace ConverterProject
                 {
                     btnClose.Content = btnCloseText[0];
                     isDone = true;
+                    converter.Dispose();
                 }
                 if (currentIndex < _workspace.Count)
                 {

@@ -594,12 +594,14 @@ namespace ConverterProject
                 try
                 {
                     Encoding iso = Encoding.GetEncoding("iso-8859-1");
-                    StreamReader iso_file = new StreamReader(_reg.GetMyAppData() + "lang/" + language + ".xml", iso, true);
-                    string text = iso_file.ReadToEnd();
-                    xmlDocument.LoadXml(text);
+                    using (StreamReader iso_file = new StreamReader(_reg.GetMyAppData() + "lang/" + language + ".xml", iso, true))
+                    {
+                        string text = iso_file.ReadToEnd();
+                        xmlDocument.LoadXml(text);
+                    }
                 }
                 catch (Exception)
-                {   }
+                {   return; }
             }
 
             XmlNodeList nodeList = xmlDocument.GetElementsByTagName("gbWorkSpace");

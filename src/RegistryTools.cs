@@ -22,10 +22,12 @@ namespace ConverterProject
         {
             try
             {
-                RegistryKey rk = baseRegistryKey.CreateSubKey(subKey);
-                // Value names are stored upper-cased, and Read upper-cases too, so callers may
-                // pass any casing.
-                rk.SetValue(KeyName.ToUpper(), Value);
+                using (RegistryKey rk = baseRegistryKey.CreateSubKey(subKey))
+                {
+                    // Value names are stored upper-cased, and Read upper-cases too, so callers may
+                    // pass any casing.
+                    rk.SetValue(KeyName.ToUpper(), Value);
+                }
                 return true;
             }
             catch (Exception e)
@@ -52,6 +54,10 @@ namespace ConverterProject
             {
                 ShowErrorMessage(e, "Reading registry " + KeyName.ToUpper());
                 return null;
+            }
+            finally
+            {
+                rk.Close();
             }
         }
 

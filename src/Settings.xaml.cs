@@ -116,10 +116,10 @@ namespace ConverterProject
                 try
                 {
                     Encoding enc = Encoding.GetEncoding("iso-8859-1");
-                    String xmlContent = new StreamReader(reg.GetMyAppData() + "lang/" + language + ".xml", enc).ReadToEnd();
+                    String xmlContent = File.ReadAllText(reg.GetMyAppData() + "lang/" + language + ".xml", enc);
                     xmlDoc.LoadXml(xmlContent);
                 }
-                catch (Exception) { }
+                catch (Exception) { return; }
             }
 
             XmlNodeList general = xmlDoc.GetElementsByTagName("settings");

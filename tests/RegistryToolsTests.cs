@@ -1,6 +1,10 @@
 using System;
 using Xunit;
 
+// Every test uses the program's registry key. Under Mono, keys with the same path share one
+// handle, and closing it on one thread breaks the key in use on another, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ConverterProject.Tests
 {
     public class RegistryToolsTests
