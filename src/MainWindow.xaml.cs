@@ -61,193 +61,193 @@ namespace ConverterProject
         /// </summary>
         private void toipad_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipad-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipad-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             // A PNG decodes to a single frame, so Frames[0] is the whole image.
             toipad.Source = bd.Frames[0];
         }
 
         private void toipad_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipad-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipad-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipad.Source = bd.Frames[0];
         }
 
         private void toiphone4_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-4-4s-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-4-4s-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toiphone4.Source = bd.Frames[0];	
         }
 
         private void toiphone4_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-4-4s-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-4-4s-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toiphone4.Source = bd.Frames[0];	
         }
 
         private void imgvideo_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/add-video-on-300x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/add-video-on-300x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgvideo.Source = bd.Frames[0];
         }
 
         private void imgvideo_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/add-video-off-300x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/add-video-off-300x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgvideo.Source = bd.Frames[0];
         }
 
         private void imgsettings_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/settings-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/settings-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgsettings.Source = bd.Frames[0];
         }
 
         private void imgsettings_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/settings-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/settings-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgsettings.Source = bd.Frames[0];
         }
 
         private void toiphone1_3_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-1-2-3gs-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-1-2-3gs-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toiphone1_3.Source = bd.Frames[0];	
         }
 
         private void toiphone1_3_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-1-2-3gs-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/iphone-1-2-3gs-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toiphone1_3.Source = bd.Frames[0];	
         }
 
         private void toappletv_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/apple-tv-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/apple-tv-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toappletv.Source = bd.Frames[0];
         }
 
         private void toappletv_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/apple-tv-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/apple-tv-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toappletv.Source = bd.Frames[0];
         }
 
         private void toipodtouch_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodtouch.Source = bd.Frames[0];
         }
 
         private void toipodtouch_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodtouch.Source = bd.Frames[0];
         }
 
         private void toipodtouch1_3_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-1-3g-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-1-3g-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodtouch1_3.Source = bd.Frames[0];
         }
 
         private void toipodtouch1_3_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-1-3g-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-touch-1-3g-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodtouch1_3.Source = bd.Frames[0];
         }
 
         private void toipod5_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-5-6-65-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-5-6-65-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipod5.Source = bd.Frames[0];
         }
 
         private void toipod5_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-5-6-65-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-5-6-65-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipod5.Source = bd.Frames[0];
         }
 
         private void toipodc_n_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-classic-nano-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-classic-nano-150x150-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodc_n.Source = bd.Frames[0];
         }
 
         private void toipodc_n_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-classic-nano-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/ipod-classic-nano-150x150-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             toipodc_n.Source = bd.Frames[0];
         }
 
         private void imgHelp_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/help-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/help-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgHelp.Source = bd.Frames[0];
         }
 
         private void imgHelp_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/help-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/help-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgHelp.Source = bd.Frames[0];
         }
 
         private void imgAbout_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/contact-us-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/contact-us-on-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgAbout.Source = bd.Frames[0];
         }
 
         private void imgAbout_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/contact-us-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/contact-us-off-150x150.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgAbout.Source = bd.Frames[0];
         }
         private void imgFacebook_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/facebook-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/facebook-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgFacebook.Source = bd.Frames[0];
         }
 
         private void imgFacebook_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/facebook-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/facebook-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgFacebook.Source = bd.Frames[0];
         }
 
         private void imgGoogle_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/google-plus-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/google-plus-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgGoogle.Source = bd.Frames[0];
         }
 
         private void imgGoogle_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/google-plus-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/google-plus-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgGoogle.Source = bd.Frames[0];
         }
 
         private void imgTwitter_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/twitter-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/twitter-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgTwitter.Source = bd.Frames[0];
         }
 
         private void imgTwitter_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/twitter-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/twitter-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgTwitter.Source = bd.Frames[0];
         }
 
         private void imgYoutube_MouseEnter(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/youtube-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/youtube-100x100-on.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgYoutube.Source = bd.Frames[0];
         }
 
         private void imgYoutube_MouseLeave(object sender, MouseEventArgs e)
         {
-            BitmapDecoder bd = (BitmapDecoder)PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/youtube-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            BitmapDecoder bd = PngBitmapDecoder.Create(new Uri("pack://application:,,,/Video Converter for Apple;component/images/youtube-100x100-off.png", UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             imgYoutube.Source = bd.Frames[0];
         }
         #endregion
@@ -644,11 +644,11 @@ namespace ConverterProject
             // The help text is built from three tags joined by Environment.NewLine, with no
             // newline after the third line.
             nodeList = xmlDocument.GetElementsByTagName("tbHowToL1");
-            this.tbInformation.Text = nodeList[0].InnerText.ToString() + Environment.NewLine;
+            this.tbInformation.Text = nodeList[0].InnerText + Environment.NewLine;
             nodeList = xmlDocument.GetElementsByTagName("tbHowToL2");
-            this.tbInformation.Text += nodeList[0].InnerText.ToString() + Environment.NewLine;
+            this.tbInformation.Text += nodeList[0].InnerText + Environment.NewLine;
             nodeList = xmlDocument.GetElementsByTagName("tbHowToL3");
-            this.tbInformation.Text += nodeList[0].InnerText.ToString();
+            this.tbInformation.Text += nodeList[0].InnerText;
         }
 
         /// <summary>
