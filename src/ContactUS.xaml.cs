@@ -83,20 +83,20 @@ namespace ConverterProject
             }
         }
 
-        private bool IsValidEmail(string _email)
+        private bool IsValidEmail(string email)
         {
             invalid = false;
-            if (String.IsNullOrEmpty(_email))
+            if (String.IsNullOrEmpty(email))
                 return false;
 
             // Use IdnMapping class to convert Unicode domain names.
-            _email = Regex.Replace(_email, @"(@)(.+)$", this.DomainMapper);
+            email = Regex.Replace(email, @"(@)(.+)$", this.DomainMapper);
             // True when GetAscii rejected the domain.
             if (invalid)
                 return false;
 
-            // Return true if _email is in valid e-mail format.
-            return Regex.IsMatch(_email,
+            // Return true if email is in valid e-mail format.
+            return Regex.IsMatch(email,
                    @"^(?(" + "\")(\"[^\"]+?\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))" +
                    @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9]{2,17}))$",
                    RegexOptions.IgnoreCase);
@@ -140,7 +140,7 @@ namespace ConverterProject
             xmlDoc.XmlResolver = null;
             try
             {
-                xmlDoc.Load(reg.GetMyAppData() + "lang//" + language + ".xml");
+                xmlDoc.Load(reg.GetMyAppData() + "lang/" + language + ".xml");
             }
             catch (Exception)
             {
@@ -199,11 +199,11 @@ namespace ConverterProject
         {
             if (tbMessage.Text.Length > 0)
             {
-                btnSend.Content = btnSend.Content = _btnSendStatus[0];
+                btnSend.Content = _btnSendStatus[0];
             }
             else
             {
-                btnSend.Content = btnSend.Content = _btnSendStatus[1];
+                btnSend.Content = _btnSendStatus[1];
             }
         }
 
