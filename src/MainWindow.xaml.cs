@@ -256,7 +256,7 @@ namespace ConverterProject
         /// The row's remove icon deletes the entry at the list's SelectedIndex from both
         /// collections.
         /// </summary>
-        private void Label_MouseLeftButtonUp(Object sender, MouseButtonEventArgs e)
+        private void imgRemove_MouseLeftButtonUp(Object sender, MouseButtonEventArgs e)
         {
             _workspace.RemoveAt(this.listViewFiles.SelectedIndex);
                 this.listViewFiles.Items.RemoveAt(this.listViewFiles.SelectedIndex);
@@ -506,16 +506,14 @@ namespace ConverterProject
         /// </summary>
         private bool IsVideoFile (string filePath)
         {
-            bool isVideo = false;
             foreach (string extension in _videoExtension)
             {
                 if (string.Equals(extension, System.IO.Path.GetExtension(filePath), StringComparison.OrdinalIgnoreCase))
                 {
-                    isVideo = true;
-                    return isVideo;
+                    return true;
                 }
             }
-            return isVideo;
+            return false;
         }
         #endregion
 
