@@ -25,7 +25,7 @@ namespace ConverterProject
         private AppleDevice _format;
         private RegistryTools _reg = new RegistryTools();
         private string[] btnCloseText = { "", "" };
-        private string lbStatus = string.Empty;
+        private string lbConvertText = string.Empty;
         private string _errorMessage = string.Empty;
         private string _language = string.Empty;
         private string path = string.Empty;
@@ -71,7 +71,7 @@ namespace ConverterProject
 
         /// <summary>
         /// ReadSettings must run before LoadLanguage because it fills _language. StartConvert comes
-        /// last because the status label uses lbStatus, which LoadLanguage sets.
+        /// last because the status label uses lbConvertText, which LoadLanguage sets.
         /// </summary>
         void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -133,7 +133,7 @@ namespace ConverterProject
             this.Title = general[0].InnerText;
 
             general = xmlDoc.GetElementsByTagName("lbConvert");
-            lbStatus = general[0].InnerText;
+            lbConvertText = general[0].InnerText;
 
             general = xmlDoc.GetElementsByTagName("btnClose1");
             btnCloseText[0] = general[0].InnerText;
@@ -198,7 +198,7 @@ namespace ConverterProject
             {
                 // The position shown is 1-based. For the first of 3 files, currentIndex 0 shows as
                 // "1/3".
-                lbConvert.Content = string.Format("{0} {1}/{2}", lbStatus, currentIndex + 1, _workspace.Count);
+                lbConvert.Content = string.Format("{0} {1}/{2}", lbConvertText, currentIndex + 1, _workspace.Count);
                 btnClose.Content = btnCloseText[1];
                 // Requires currentIndex < _workspace.Count. An empty workspace makes ElementAt
                 // throw.
